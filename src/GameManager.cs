@@ -81,7 +81,7 @@ public class GameManager : MonoBehaviour
 
     private string m_secretKey = "YOUR_SECRET_KEY";
 
-    private string m_messageUrl = "http://www.games.example/doodledump/message.php";
+    public string messageUrl = "http://www.games.example/doodledump/message.php";
     private string m_message = string.Empty;
 
     private bool requestScore;
@@ -232,6 +232,8 @@ public class GameManager : MonoBehaviour
         }
 
         StopAllCoroutines();
+        StartCoroutine("GetMessage");
+        Invoke("GetMessageTimeout", m_timeout);
 
         InitializeAdMob();
     }
@@ -518,7 +520,7 @@ public class GameManager : MonoBehaviour
 
     IEnumerator GetMessage()
     {
-        WWW hs_get = new WWW(m_messageUrl);
+        WWW hs_get = new WWW(messageUrl);
         yield return hs_get;
 
         if (hs_get.error != null)

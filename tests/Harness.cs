@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is static: one scene at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Launches the example's scene as a fresh install would start, and drives it with taps and waits.
+/// </summary>
+public static class Harness {
+	public const string NO_NEWS = "http://127.0.0.1:1/message.php";
+
+	public static GameManager Launch(string a_newsUrl = NO_NEWS){
+		PlayerPrefs.DeleteAll();
+		// A new process starts these statics afresh.
+		GameManager.hasShownControls = false;
+		GameManager.musicEnabled = true;
+		GameManager.soundEnabled = true;
+		UnityEngine.Random.seed = 7;
+		GameManager game = Scene.Build(a_newsUrl);
+		Engine.RunFrame();
+		return game;
+	}
+
+	public static GuiControl Control(string a_text){
+		return Engine.controls.Find(a_control => a_control.text == a_text);
+	}
+
+	/// <summary>
+	/// Taps the control drawn with that text, then runs one more frame so the next screen is drawn.
+	/// </summary>
+	public static void Press(string a_text){
+		GuiControl control = Control(a_text);
+		Assert.True(control != null, "no control \"" + a_text + "\" on the screen");
+		Engine.Tap(control.rect.x + control.rect.width * 0.5f, control.rect.y + control.rect.height * 0.5f);
+		Engine.RunFrame();
+		Engine.RunFrame();
+	}
+
+	public static void Tap(){
+		Engine.Tap(160, 240);
+		Engine.RunFrame();
+	}
+
+	/// <summary>
+	/// From the title: play, the controls' ok, the shake, until the run has begun.
+	/// </summary>
+	public static void StartRun(GameManager a_game){
+		Press("play");
+		if(a_game.state == GameManager.State.controls){
+			Press("ok");
+		}
+		RunUntil(() => a_game.state == GameManager.State.game, 1);
+	}
+
+	/// <summary>
+	/// Runs frames until the condition holds, failing after the given seconds of game time.
+	/// </summary>
+	public static void RunUntil(Func<bool> a_condition, float a_seconds){
+		for(int frame = 0; !a_condition(); frame++){
+			Assert.True(frame < a_seconds * Engine.FRAMES_PER_SECOND, "not reached within " + a_seconds + " s");
+			Engine.RunFrame();
+		}
+	}
+
+	/// <summary>
+	/// What the engine and the plug-ins print while the action runs.
+	/// </summary>
+	public static string Output(Action a_action){
+		TextWriter console = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try{
+			a_action();
+		}finally{
+			Console.SetOut(console);
+		}
+		return output.ToString();
+	}
+
+	public static T Field<T>(object a_owner, string a_name){
+		return (T)a_owner.GetType().GetField(a_name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_owner);
+	}
+
+	public static T Manager<T>(GameManager a_game) where T : Component {
+		return a_game.GetComponent<T>();
+	}
+}
