@@ -172,6 +172,9 @@ public class GameManager : MonoBehaviour
         // runs.
         instance = this;
 
+        toggleWidth = toggleStyle.fixedWidth;
+        toggleHeight = toggleStyle.fixedHeight;
+
         // HD doubles the toggle sizes and swaps in the doubled fonts. In HD the title music object
         // is switched off here, which is why ShowTitle skips it.
         if (GameData.isHD)
@@ -628,6 +631,7 @@ public class GameManager : MonoBehaviour
 
     private void ShowControls()
     {
+        hasShownControls = true;
         for (int i = 0; i < spritesControls.Length; i++)
         {
             spritesControls[i].active = true;

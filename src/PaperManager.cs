@@ -113,13 +113,13 @@ public class PaperManager : MonoBehaviour {
 		
 		m_realWidth = m_width * m_scaleX;
 		
-		// If the next edges would pass ±66 (0.33 * 200), the target is mirrored and the drift is
-		// zeroed, turning the strip back.
+		// If the next edges would pass ±66 (0.33 * 200), the target is pointed back inside and the
+		// drift is zeroed, turning the strip back.
 		if(m_center - m_realWidth * 0.5f  + m_change < -m_maxRange){
-			m_target = -m_target;
+			m_target = Mathf.Abs(m_target);
 			m_change = 0;
 		}else if(m_center + m_realWidth * 0.5f  + m_change > m_maxRange){
-			m_target = -m_target;
+			m_target = -Mathf.Abs(m_target);
 			m_change = 0;
 		}
 		

@@ -1,5 +1,6 @@
 using System;
-using System.Collections.Generic;
+using System.Collections;
+using System.Text;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -55,6 +56,52 @@ public static class Harness {
 			Press("ok");
 		}
 		RunUntil(() => a_game.state == GameManager.State.game, 1);
+	}
+
+	/// <summary>
+	/// A run on paper with no tears and no spawned obstacles, so only what a test places can end it.
+	/// </summary>
+	public static Player StartSafeRun(GameManager a_game){
+		StartRun(a_game);
+		SpritePaper.frequencyGap = 2;
+		a_game.GetComponent<ObstacleManager>().canSpawn = false;
+		return a_game.spritePoo;
+	}
+
+	/// <summary>
+	/// Places the obstacle at x, at the bottom of the screen, as the game's own Place does: the seed
+	/// picks its type, and a range of its own width leaves no room to move it sideways.
+	/// </summary>
+	public static SpriteObstacle Place(SpriteObstacle a_obstacle, SpriteObstacle.Type a_type, float a_x){
+		int seed = 0;
+		for(UnityEngine.Random.seed = seed; UnityEngine.Random.RandomRange(0, 9) != (int)a_type; UnityEngine.Random.seed = ++seed){
+		}
+		UnityEngine.Random.seed = seed;
+		a_obstacle.Place(a_x, 0);
+		UnityEngine.Random.seed = seed;
+		a_obstacle.Place(a_x, a_obstacle.realWidth);
+		a_obstacle.isAlive = true;
+		return a_obstacle;
+	}
+
+	public static SpriteObstacle Place(GameManager a_game, int a_index, SpriteObstacle.Type a_type){
+		return Place(a_game.GetComponent<ObstacleManager>().spriteObstacles[a_index], a_type, a_game.spritePoo.transform.position.x);
+	}
+
+	/// <summary>
+	/// The string that the sprites show, read back through the font.
+	/// </summary>
+	public static string Digits(SpriteManager a_sprites, PixelFont a_font){
+		StringBuilder digits = new StringBuilder();
+		foreach(Sprite sprite in a_sprites.sprites){
+			foreach(DictionaryEntry entry in a_font.hashTable){
+				Vector2 uv = a_sprites.PixelCoordToUVCoord((Vector2)entry.Value);
+				if(uv.x == sprite.lowerLeftUV.x && uv.y == sprite.lowerLeftUV.y){
+					digits.Append(entry.Key);
+				}
+			}
+		}
+		return digits.ToString();
 	}
 
 	/// <summary>

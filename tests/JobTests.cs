@@ -34,7 +34,7 @@ public class JobTests {
 
 		Assert.Equal(GameManager.State.game, game.state);
 		Assert.True(game.score > 3);
-		Assert.Equal(game.score.ToString("0000000"), HudDigits(game));
+		Assert.Equal(game.score.ToString("0000000"), Harness.Digits(game.hud.spriteManager, Harness.Field<PixelFont>(game.hud, "m_font")));
 	}
 
 	[Fact]
@@ -71,7 +71,9 @@ public class JobTests {
 		Harness.Press(string.Empty);
 		Assert.Equal(GameManager.State.title, game.state);
 		Assert.True(game.guiNews.active);
-		Assert.NotNull(Harness.Control("play"));
+		// The controls were shown once: play now goes straight to the shake.
+		Harness.Press("play");
+		Assert.True(game.state == GameManager.State.shake || game.state == GameManager.State.game);
 	}
 
 	[Fact]
@@ -102,21 +104,174 @@ public class JobTests {
 		Assert.Equal(GameManager.State.controls, offline.state);
 	}
 
-	/// <summary>
-	/// The digits the HUD shows, read back from its sprites through its font.
-	/// </summary>
-	private static string HudDigits(GameManager a_game){
-		PixelFont font = Harness.Field<PixelFont>(a_game.hud, "m_font");
-		SpriteManager sprites = a_game.hud.spriteManager;
-		StringBuilder digits = new StringBuilder();
-		foreach(Sprite sprite in sprites.sprites){
-			foreach(DictionaryEntry entry in font.hashTable){
-				Vector2 uv = sprites.PixelCoordToUVCoord((Vector2)entry.Value);
-				if(uv.x == sprite.lowerLeftUV.x && uv.y == sprite.lowerLeftUV.y){
-					digits.Append(entry.Key);
-				}
-			}
+	[Fact]
+	public void OptionsToggleTheMusicAndTheSoundsAndSaveThem(){
+		GameManager game = Harness.Launch();
+		Harness.Press("options");
+		Assert.Equal(GameManager.State.options, game.state);
+		GuiControl music = Engine.controls.Find(a_control => a_control.kind == "toggle");
+		GuiControl sounds = Engine.controls.FindLast(a_control => a_control.kind == "toggle");
+
+		Engine.Tap(music.rect.x + 1, music.rect.y + 1);
+		Engine.RunFrame();
+		Assert.False(game.music.isPlaying);
+		Assert.Equal(1, PlayerPrefs.GetInt("DoodleDump_Music"));
+		Assert.Equal("off", Harness.Control(string.Empty).value);
+		Engine.Tap(music.rect.x + 1, music.rect.y + 1);
+		Engine.RunFrame();
+		Assert.True(game.music.isPlaying);
+		Assert.Equal(0, PlayerPrefs.GetInt("DoodleDump_Music"));
+
+		Engine.Tap(sounds.rect.x + 1, sounds.rect.y + 1);
+		Engine.RunFrame();
+		Assert.Equal(1, PlayerPrefs.GetInt("DoodleDump_Sounds"));
+		Assert.DoesNotContain("plays button2", Harness.Output(() => Harness.Press("back")));
+		Assert.Equal(GameManager.State.title, game.state);
+		Harness.Press("options");
+		Assert.Contains("audio: effects plays button1", Harness.Output(() => {
+			Engine.Tap(sounds.rect.x + 1, sounds.rect.y + 1);
+			Engine.RunFrame();
+		}));
+		Assert.Equal(0, PlayerPrefs.GetInt("DoodleDump_Sounds"));
+	}
+
+	[Fact]
+	public void TheSensitivitySliderSetsHowFastTheNextRunDrifts(){
+		float[] drift = new float[2];
+		for(int i = 0; i < 2; i++){
+			GameManager game = Harness.Launch();
+			Harness.Press("options");
+			GuiControl slider = Engine.controls.Find(a_control => a_control.kind == "slider");
+			Engine.Tap(slider.rect.x + (i == 0 ? 0 : slider.rect.width - 0.01f), slider.rect.y + 1);
+			Engine.RunFrame();
+			Harness.Press("back");
+			Player player = Harness.StartSafeRun(game);
+			Input.acceleration.x = 0.05f;
+			Harness.RunUntil(() => player.transform.position.z <= GameData.BOUNDS_PLAYER.z, 2);
+			Engine.Run(0.5f);
+			drift[i] = player.transform.position.x;
 		}
-		return digits.ToString();
+
+		Assert.True(drift[0] > 0);
+		Assert.True(drift[1] > 2 * drift[0]);
+	}
+
+	[Fact]
+	public void ATiltSteersThePlayerUpToItsBounds(){
+		GameManager game = Harness.Launch();
+		Player player = Harness.StartSafeRun(game);
+
+		Input.acceleration.x = 1;
+		Engine.Run(1.7f);
+		Assert.Equal(58, player.transform.position.x);
+		Input.acceleration.x = -1;
+		Engine.Run(1.2f);
+		Assert.Equal(-58, player.transform.position.x);
+		Assert.False(GameData.PLAYER_DEAD);
+	}
+
+	[Fact]
+	public void AGapKillsUnlessTheTapSomersaultsOverIt(){
+		GameManager game = Harness.Launch();
+		Harness.StartSafeRun(game);
+		Harness.RunUntil(() => Player.ON_PAPER && game.spritePoo.transform.position.z <= GameData.BOUNDS_PLAYER.z, 3);
+
+		Harness.Tap();
+		Assert.True(SpritePoo.isSomersaulting);
+		SpritePaper.underPlayer.type = SpritePaper.Type.gap;
+		Engine.Run(0.2f);
+		Harness.Tap();
+		Engine.Run(0.32f);
+		Assert.False(SpritePoo.isSomersaulting);
+		Assert.False(GameData.PLAYER_DEAD);
+
+		SpritePaper.underPlayer.type = SpritePaper.Type.gap;
+		Engine.RunFrame();
+		Assert.True(GameData.PLAYER_DEAD);
+	}
+
+	[Fact]
+	public void AHoleUnderThePlayerKillsIt(){
+		GameManager game = Harness.Launch();
+		Harness.StartSafeRun(game);
+		Harness.Place(game, 0, SpriteObstacle.Type.Hole3);
+
+		Harness.RunUntil(() => GameData.PLAYER_DEAD, 2);
+	}
+
+	[Fact]
+	public void AShroomStartsFiveSecondsOfMushroomModeThatASecondShroomDoesNotRestart(){
+		GameManager game = Harness.Launch();
+		Harness.StartSafeRun(game);
+		Harness.Place(game, 0, SpriteObstacle.Type.Shroom);
+
+		string output = Harness.Output(() => Harness.RunUntil(() => Harness.Field<bool>(game, "m_mushroomMode"), 2));
+		Assert.Contains("audio: voice plays rainbow", output);
+		Assert.Equal(120, GameData.OFFSET);
+		Background rainbow = Harness.Field<Background>(game.GetComponent<BackgroundManager>(), "m_rainbow");
+		Assert.True(rainbow.gameObject.active);
+		Assert.Equal(GameData.HEIGHT_RAINBOW, rainbow.transform.position.y);
+
+		Harness.Place(game, 1, SpriteObstacle.Type.Shroom);
+		output = Harness.Output(() => Engine.Run(4.9f));
+		Assert.DoesNotContain("rainbow", output);
+		Assert.Equal(420 / 1024f, GameObject.Find(GameData.SPRITE_POO_TRAIL).GetComponent<MeshFilter>().mesh.uv[1].x);
+		Engine.Run(0.2f);
+		Assert.False(Harness.Field<bool>(game, "m_mushroomMode"));
+	}
+
+	[Fact]
+	public void ARubberDuckySlowsTheRunOnlyAboveSpeedThree(){
+		GameManager game = Harness.Launch();
+		Harness.StartSafeRun(game);
+		float start = Harness.Field<float>(game, "m_velocity");
+		Harness.Place(game, 0, SpriteObstacle.Type.RubberDucky);
+		Assert.Contains("plays ducky", Harness.Output(() => Engine.Run(1.5f)));
+		Assert.Equal(start, Harness.Field<float>(game, "m_velocity"));
+
+		Harness.RunUntil(() => Harness.Field<float>(game, "m_velocity") > 3, 30);
+		float fast = Harness.Field<float>(game, "m_velocity");
+		Harness.Place(game, 1, SpriteObstacle.Type.RubberDucky);
+		Engine.Run(1.2f);
+		Assert.Equal(fast - 0.5f, Harness.Field<float>(game, "m_velocity"), 3);
+	}
+
+	[Fact]
+	public void AnAngelFliesThePlayerOverHolesUntilItLands(){
+		GameManager game = Harness.Launch();
+		Player player = Harness.StartSafeRun(game);
+		Harness.Place(game, 0, SpriteObstacle.Type.Angel);
+
+		Assert.Contains("audio: effects plays angel", Harness.Output(() => Harness.RunUntil(() => Player.ANGEL_MODE, 2)));
+		Assert.True(player.spriteWings.GetComponent<MeshRenderer>().enabled);
+		Harness.Place(game, 1, SpriteObstacle.Type.Hole3);
+		Engine.Run(1);
+		Assert.True(player.spriteShadow.transform.position.z - player.transform.position.z < -40);
+		Harness.RunUntil(() => !Player.ANGEL_MODE, 5);
+		Assert.False(GameData.PLAYER_DEAD);
+		Assert.False(player.spriteWings.GetComponent<MeshRenderer>().enabled);
+	}
+
+	[Fact]
+	public void ShareHandsTheScoreAndTheScreenshotToTheShareSheet(){
+		GameManager game = Harness.Launch();
+		Harness.StartRun(game);
+		Harness.RunUntil(() => game.state == GameManager.State.gameOver, 60);
+
+		string output = Harness.Output(() => Harness.Press("Share"));
+
+		Assert.Contains("share: I just scored " + (int)game.score + " in Doodle Dump | Can you do better?", output);
+		Assert.Contains("| 320x480 image", output);
+	}
+
+	[Fact]
+	public void TheInterstitialShowsOnEveryFifthGameOver(){
+		GameManager game = Harness.Launch();
+		Harness.StartRun(game);
+		for(int gameOver = 1; gameOver <= 10; gameOver++){
+			string output = Harness.Output(() => Harness.RunUntil(() => game.state == GameManager.State.gameOver, 60));
+			Assert.Equal(gameOver % 5 == 0, output.Contains("ad: interstitial shown"));
+			Harness.Press("replay");
+		}
 	}
 }

@@ -275,6 +275,10 @@ namespace UnityEngine {
 	public static class Mathf {
 		public const float PI = (float)Math.PI;
 
+		public static float Abs(float a_value){
+			return Math.Abs(a_value);
+		}
+
 		public static float Sin(float a_radians){
 			return (float)Math.Sin(a_radians);
 		}
