@@ -120,4 +120,39 @@ public class RuleTests {
 		Assert.True(obstacle.CheckCollision(at + new Vector3(21, 0, 0)));
 		Assert.False(obstacle.CheckCollision(at + new Vector3(0, 0, 11)));
 	}
+
+	[Fact]
+	public void TheTrailDropsPiecesUnderThePlayerThatRetirePastTheTop(){
+		GameManager game = Harness.Launch();
+		Player player = Harness.StartSafeRun(game);
+		Harness.RunUntil(() => player.transform.position.z <= GameData.BOUNDS_PLAYER.z, 2);
+		Engine.Run(1);
+
+		SpriteTrail[] alive = System.Array.FindAll(Harness.Field<SpriteTrail[]>(game.GetComponent<TrailManager>(), "m_spriteTrails"), a_piece => a_piece.isAlive);
+		// A piece every two frames, 5 units apart, alive over the 60 units up to the top.
+		Assert.InRange(alive.Length, 10, 14);
+		Assert.All(alive, a_piece => {
+			Assert.Equal(GameData.HEIGHT_TRAIL, a_piece.transform.position.y);
+			Assert.Equal(player.transform.position.x, a_piece.transform.position.x);
+			Assert.InRange(a_piece.transform.position.z, GameData.BOUNDS_PLAYER.z, GameData.MAX_POSITION.z);
+		});
+		Assert.Contains(alive, a_piece => a_piece.transform.position.z < GameData.BOUNDS_PLAYER.z + 6);
+	}
+
+	[Fact]
+	public void TheLinedBackgroundKeepsCoveringTheScreenAsItScrolls(){
+		GameManager game = Harness.Launch();
+		Harness.StartSafeRun(game);
+		Background[] lines = Harness.Field<Background[]>(game.GetComponent<BackgroundManager>(), "m_lines");
+
+		for(int frame = 0; frame < 300; frame++){
+			Engine.RunFrame();
+			float first = lines[0].transform.position.z;
+			float second = lines[1].transform.position.z;
+			// Each piece is one screen (240 units) high: the upper one's centre must stay in 0..240.
+			Assert.Equal(240, System.Math.Abs(first - second), 2);
+			Assert.InRange(System.Math.Max(first, second), 0, 240);
+			Assert.Equal(GameData.HEIGHT_LINES, lines[0].transform.position.y);
+		}
+	}
 }
