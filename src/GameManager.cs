@@ -600,6 +600,7 @@ public class GameManager : MonoBehaviour
     public void HideMushroomMode()
     {
         m_mushroomMode = false;
+        spritePoo.HideMushroomMode();
     }
 
     private void HideShake()

@@ -200,7 +200,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void AShroomStartsFiveSecondsOfMushroomModeThatASecondShroomDoesNotRestart(){
+	public void AShroomGivesFiveSecondsOfRainbowThatASecondShroomDoesNotRestart(){
 		GameManager game = Harness.Launch();
 		Harness.StartSafeRun(game);
 		Harness.Place(game, 0, SpriteObstacle.Type.Shroom);
@@ -218,6 +218,8 @@ public class JobTests {
 		Assert.Equal(420 / 1024f, GameObject.Find(GameData.SPRITE_POO_TRAIL).GetComponent<MeshFilter>().mesh.uv[1].x);
 		Engine.Run(0.2f);
 		Assert.False(Harness.Field<bool>(game, "m_mushroomMode"));
+		Engine.Run(1);
+		Assert.Equal(300 / 1024f, GameObject.Find(GameData.SPRITE_POO_TRAIL).GetComponent<MeshFilter>().mesh.uv[1].x);
 	}
 
 	[Fact]
