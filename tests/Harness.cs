@@ -132,8 +132,4 @@ public static class Harness {
 	public static T Field<T>(object a_owner, string a_name){
 		return (T)a_owner.GetType().GetField(a_name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_owner);
 	}
-
-	public static T Manager<T>(GameManager a_game) where T : Component {
-		return a_game.GetComponent<T>();
-	}
 }

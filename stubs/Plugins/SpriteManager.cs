@@ -18,7 +18,6 @@ public class SpriteManager : MonoBehaviour {
 		Sprite sprite = new Sprite();
 		sprite.client = a_client;
 		sprite.lowerLeftUV = PixelCoordToUVCoord(new Vector2(a_leftPixelX, a_bottomPixelY));
-		sprite.uvDimensions = new Vector2(a_pixelWidth / (float)material.mainTexture.width, a_pixelHeight / (float)material.mainTexture.height);
 		m_sprites.Add(sprite);
 		return sprite;
 	}
@@ -38,5 +37,4 @@ public class SpriteManager : MonoBehaviour {
 public class Sprite {
 	public GameObject client;
 	public Vector2 lowerLeftUV;
-	public Vector2 uvDimensions;
 }

@@ -23,10 +23,6 @@ namespace UnityEngine {
 		public static implicit operator Vector2(Vector3 a_vector){
 			return new Vector2(a_vector.x, a_vector.y);
 		}
-
-		public override string ToString(){
-			return string.Format("({0:0.00}, {1:0.00})", x, y);
-		}
 	}
 
 	public struct Vector3 {
@@ -80,16 +76,8 @@ namespace UnityEngine {
 			return new Vector3(a_vector.x * a_scale, a_vector.y * a_scale, a_vector.z * a_scale);
 		}
 
-		public static Vector3 operator *(float a_scale, Vector3 a_vector){
-			return a_vector * a_scale;
-		}
-
 		public static Vector3 operator /(Vector3 a_vector, float a_scale){
 			return new Vector3(a_vector.x / a_scale, a_vector.y / a_scale, a_vector.z / a_scale);
-		}
-
-		public override string ToString(){
-			return string.Format("({0:0.00}, {1:0.00}, {2:0.00})", x, y, z);
 		}
 	}
 

@@ -156,16 +156,8 @@ namespace UnityEngine {
 			set { gameObject.active = value; }
 		}
 
-		public Component GetComponent(Type a_type){
-			return gameObject.GetComponent(a_type);
-		}
-
 		public T GetComponent<T>() where T : Component {
 			return gameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent(string a_className){
-			return gameObject.GetComponent(a_className);
 		}
 	}
 

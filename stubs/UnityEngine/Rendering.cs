@@ -46,7 +46,7 @@ namespace UnityEngine {
 		public const int NeverSleep = -1;
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { LowerCenter }
 
 	public enum TextureFormat { RGB24 }
 

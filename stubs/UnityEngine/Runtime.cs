@@ -147,10 +147,6 @@ namespace UnityEngine {
 			Set(a_key, a_value.ToString("R", CultureInfo.InvariantCulture));
 		}
 
-		public static void SetString(string a_key, string a_value){
-			Set(a_key, a_value);
-		}
-
 		public static void DeleteAll(){
 			Values().Clear();
 			Save();
