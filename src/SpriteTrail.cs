@@ -10,17 +10,26 @@ public class SpriteTrail : SpriteBase
 	Vector3      m_position = Vector3.zero;
 	Vector3      m_maxPosition = GameData.MAX_POSITION;
 	
+	/// <summary>
+	/// The quad is set up on the first placement only; each placement after that re-cuts the UVs.
+	/// </summary>
 	public void Place (Vector3 a_position)
 	{
-		this.gameObject.name = GameData.SPRITE_POO_TRAIL;
+		if (m_mesh == null)
+		{
+			this.gameObject.name = GameData.SPRITE_POO_TRAIL;
+			
+			width  = 30;
+			height = 8;
+			
+			Init (new UnityEngine.Vector2 (300, 200),
+				  this.gameObject,
+				  width,
+				  height);
+		}
 		
-		width  = 30;
-		height = 8;
-		
-		Init (new UnityEngine.Vector2 (300 + GameData.OFFSET, 200),
-			  this.gameObject,
-			  width,
-			  height);
+		// m_baseUV is already doubled on HD atlases, so the offset is doubled with it.
+		CalcUVs (new UnityEngine.Vector2 (m_baseUV.x + GameData.OFFSET * (GameData.isHD ? 2 : 1), m_baseUV.y));
 		
 		m_position.x = a_position.x;
 		m_position.y = GameData.HEIGHT_TRAIL;
