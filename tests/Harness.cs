@@ -17,11 +17,19 @@ public static class Harness {
 
 	public static GameManager Launch(string a_newsUrl = NO_NEWS){
 		PlayerPrefs.DeleteAll();
-		// A new process starts these statics afresh.
+		UnityEngine.Random.seed = 7;
+		return Relaunch(a_newsUrl);
+	}
+
+	/// <summary>
+	/// Launches the scene again as a new process would, keeping what the game saved.
+	/// </summary>
+	public static GameManager Relaunch(string a_newsUrl = NO_NEWS){
+		// A new process starts these statics afresh, and reads the saved file again.
+		typeof(PlayerPrefs).GetField("m_values", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		GameManager.hasShownControls = false;
 		GameManager.musicEnabled = true;
 		GameManager.soundEnabled = true;
-		UnityEngine.Random.seed = 7;
 		GameManager game = Scene.Build(a_newsUrl);
 		Engine.RunFrame();
 		return game;

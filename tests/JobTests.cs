@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -38,23 +40,34 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void ARunWithNoTapsEndsInTheGameOverScreen(){
+	public void ARunWithNoTapsEndsInTheGameOverScreenThatKeepsTheBestAndTheTotal(){
 		GameManager game = Harness.Launch();
 		Harness.StartRun(game);
 
 		string output = Harness.Output(() => Harness.RunUntil(() => game.state == GameManager.State.gameOver, 60));
 
 		Assert.Contains("audio: effects plays whistle", output);
-		float best = PlayerPrefs.GetFloat("DoodleDump_PreviousBest");
-		Assert.True(best > 0);
-		Assert.Equal(best, PlayerPrefs.GetFloat("DoodleDump_Total"));
-		Assert.Equal("DISTANCE\n" + best.ToString("0.00") + " INCHES\n", game.guiGameOver.text);
-		Assert.StartsWith("BEST EVER " + best.ToString("0.00") + " INCHES\nNEW RECORD!", game.guiGameOverTotals.text);
-		Assert.Contains("TOTAL SKIDMARKS\n" + best.ToString("0.00") + " INCHES", game.guiGameOverTotals.text);
+		float first = Inches(game.guiGameOver.text, "DISTANCE");
+		Assert.True(first > 0);
+		Assert.StartsWith("BEST EVER " + first.ToString("0.00") + " INCHES\nNEW RECORD!", game.guiGameOverTotals.text);
+		Assert.Equal(first, Inches(game.guiGameOverTotals.text, "TOTAL SKIDMARKS"));
 		Assert.Contains(Engine.VisibleTexts(), a_text => a_text == game.guiGameOver);
 		Assert.NotNull(Harness.Control("Share"));
 		Assert.NotNull(Harness.Control("replay"));
 		Assert.NotNull(Harness.Control(string.Empty));
+
+		// The next launch keeps the best and adds its run to the total.
+		game = Harness.Relaunch();
+		Harness.StartRun(game);
+		Harness.RunUntil(() => game.state == GameManager.State.gameOver, 60);
+		float second = Inches(game.guiGameOver.text, "DISTANCE");
+		Assert.Equal(Math.Max(first, second), Inches(game.guiGameOverTotals.text, "BEST EVER"));
+		Assert.Equal(first + second, Inches(game.guiGameOverTotals.text, "TOTAL SKIDMARKS"), 0.011);
+	}
+
+	private static float Inches(string a_text, string a_label){
+		string after = a_text.Substring(a_text.IndexOf(a_label) + a_label.Length);
+		return float.Parse(after.Substring(0, after.IndexOf(" INCHES")).Trim(), CultureInfo.InvariantCulture);
 	}
 
 	[Fact]
@@ -105,7 +118,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void OptionsToggleTheMusicAndTheSoundsAndSaveThem(){
+	public void OptionsToggleTheMusicAndTheSoundsAndTheNextLaunchKeepsThem(){
 		GameManager game = Harness.Launch();
 		Harness.Press("options");
 		Assert.Equal(GameManager.State.options, game.state);
@@ -115,24 +128,31 @@ public class JobTests {
 		Engine.Tap(music.rect.x + 1, music.rect.y + 1);
 		Engine.RunFrame();
 		Assert.False(game.music.isPlaying);
-		Assert.Equal(1, PlayerPrefs.GetInt("DoodleDump_Music"));
-		Assert.Equal("off", Harness.Control(string.Empty).value);
+		Engine.Tap(sounds.rect.x + 1, sounds.rect.y + 1);
+		Engine.RunFrame();
+		Assert.DoesNotContain("plays button2", Harness.Output(() => Harness.Press("back")));
+		Assert.Equal(GameManager.State.title, game.state);
+
+		game = Harness.Relaunch();
+		Assert.False(game.music.isPlaying);
+		Harness.Press("options");
+		Assert.Equal(new[] { "off", "off" }, Toggles());
 		Engine.Tap(music.rect.x + 1, music.rect.y + 1);
 		Engine.RunFrame();
 		Assert.True(game.music.isPlaying);
-		Assert.Equal(0, PlayerPrefs.GetInt("DoodleDump_Music"));
-
-		Engine.Tap(sounds.rect.x + 1, sounds.rect.y + 1);
-		Engine.RunFrame();
-		Assert.Equal(1, PlayerPrefs.GetInt("DoodleDump_Sounds"));
-		Assert.DoesNotContain("plays button2", Harness.Output(() => Harness.Press("back")));
-		Assert.Equal(GameManager.State.title, game.state);
-		Harness.Press("options");
 		Assert.Contains("audio: effects plays button1", Harness.Output(() => {
 			Engine.Tap(sounds.rect.x + 1, sounds.rect.y + 1);
 			Engine.RunFrame();
 		}));
-		Assert.Equal(0, PlayerPrefs.GetInt("DoodleDump_Sounds"));
+
+		game = Harness.Relaunch();
+		Assert.True(game.music.isPlaying);
+		Harness.Press("options");
+		Assert.Equal(new[] { "on", "on" }, Toggles());
+	}
+
+	private static string[] Toggles(){
+		return Engine.controls.FindAll(a_control => a_control.kind == "toggle").ConvertAll(a_control => a_control.value).ToArray();
 	}
 
 	[Fact]
@@ -262,8 +282,10 @@ public class JobTests {
 
 		string output = Harness.Output(() => Harness.Press("Share"));
 
-		Assert.Contains("share: I just scored " + (int)game.score + " in Doodle Dump | Can you do better?", output);
-		Assert.Contains("| 320x480 image", output);
+		string[] share = Array.Find(output.Split('\n'), a_line => a_line.StartsWith("share: ")).Split(" | ");
+		Assert.StartsWith("share: I just scored " + (int)game.score + " ", share[0]);
+		Assert.StartsWith("Can you do better?", share[1]);
+		Assert.Equal("320x480 image", share[2]);
 	}
 
 	[Fact]
