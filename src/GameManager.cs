@@ -275,6 +275,11 @@ public class GameManager : MonoBehaviour
         // Wait for screen rendering to complete
         yield return new WaitForEndOfFrame();
 
+        if (screenTexture != null)
+        {
+            Destroy(screenTexture);
+        }
+
         // Take screenshot
         screenTexture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         screenTexture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);

@@ -286,6 +286,12 @@ public class JobTests {
 		Assert.StartsWith("share: I just scored " + (int)game.score + " ", share[0]);
 		Assert.StartsWith("Can you do better?", share[1]);
 		Assert.Equal("320x480 image", share[2]);
+
+		// The next game over's screenshot releases this one.
+		Texture2D first = game.screenTexture;
+		Harness.Press("replay");
+		Harness.RunUntil(() => game.state == GameManager.State.gameOver, 60);
+		Assert.True(first == null && game.screenTexture != null);
 	}
 
 	[Fact]
