@@ -246,8 +246,8 @@ public class GameManager : MonoBehaviour
 
         if(focusStatus)
         {
-            // Runs again every time focus comes back, not only once at launch.
-            InitializeAdMob();
+            // Start has set up the ads; each return of focus asks for an interstitial again.
+            AndroidAdMobController.instance.LoadInterstitialAd();
         }
     }
 

@@ -141,6 +141,10 @@ public abstract class SpriteBase : MonoBehaviour
 		}
 
 
+		if (m_mesh != null)
+		{
+			Destroy(m_mesh);
+		}
 		m_mesh = new Mesh();
 		// Each sprite gets its own mesh, so later vertex and UV edits never reach other sprites.
 		m_meshFilter.mesh = m_mesh;
@@ -163,6 +167,14 @@ public abstract class SpriteBase : MonoBehaviour
 		Recalculate();
 	}
 
+
+	void OnDestroy()
+	{
+		if (m_mesh != null)
+		{
+			Destroy(m_mesh);
+		}
+	}
 
 	public void Recalculate () {
 		m_mesh.vertices = m_vertices;

@@ -169,6 +169,7 @@ public class SpriteObstacle : SpriteBase
 	public void Show (Vector3 a_position)
 	{
 		gameObject.active = true;
+		m_position = a_position;
 		gameObject.transform.position = a_position;
 	}
 	
