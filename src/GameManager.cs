@@ -179,9 +179,7 @@ public class GameManager : MonoBehaviour
         // is switched off here, which is why ShowTitle skips it.
         if (GameData.isHD)
         {
-            GameObject tmp;
-            tmp = GameObject.Find("TitleMusic");
-            tmp.SetActive(false);
+            GameObject.Find("TitleMusic").SetActive(false);
 
             toggleWidth = toggleStyle.fixedWidth * 2;
             toggleHeight = toggleStyle.fixedHeight * 2;
@@ -208,7 +206,7 @@ public class GameManager : MonoBehaviour
     {
         GameData.PLAYER_NAME = PlayerPrefs.GetString("DoodleDump_Name");
 
-        if((GameData.PLAYER_NAME) == string.Empty)
+        if(GameData.PLAYER_NAME == string.Empty)
         {
             GameData.PLAYER_NAME = GameData.DEFAULT_NAME;
         }
@@ -498,8 +496,7 @@ public class GameManager : MonoBehaviour
             {
                 if (GUI.Button(new Rect(Screen.width * 0.22f, Screen.height * 0.65f, Screen.width * 0.56f, Screen.height * 0.13333f), "Share", guiStyle))
                 {
-                    int tmpScore = (int)score;
-                    AndroidSocialGate.StartShareIntent("I just scored " + tmpScore + " in Doodle Dump", "Can you do better? Download for free on Android http://download.example/doodledump", screenTexture, "face");
+                    AndroidSocialGate.StartShareIntent("I just scored " + (int)score + " in Doodle Dump", "Can you do better? Download for free on Android http://download.example/doodledump", screenTexture, "face");
 
                     Debug.Log("Post To Social");
                 }
@@ -684,7 +681,7 @@ public class GameManager : MonoBehaviour
         }
 
         // The lifetime distance keeps adding up across every game played.
-        float tmpTotal = (float)PlayerPrefs.GetFloat("DoodleDump_Total");
+        float tmpTotal = PlayerPrefs.GetFloat("DoodleDump_Total");
         tmpTotal += score;
 
         guiGameOverTotals.text += "\nTOTAL SKIDMARKS\n" + tmpTotal.ToString("0.00") + " INCHES\n";

@@ -62,13 +62,13 @@ public class PaperManager : MonoBehaviour {
 		
 		// The screen-space distance between these two points gives pixels per world unit at the
 		// paper's depth.
-		Vector3 a = mainCamera.WorldToScreenPoint(new Vector3(transform.position.x,transform.position.y,transform.position.z));
+		Vector3 a = mainCamera.WorldToScreenPoint(transform.position);
 		Vector3 b = mainCamera.WorldToScreenPoint(new Vector3(transform.position.x+1,transform.position.y,transform.position.z+1));
-		float scaleXMax = (float )Screen.width / (float )320;
+		float scaleXMax = Screen.width / 320f;
 		// Width scales against a 320 px screen, capped at 2x; e.g. a 960 px screen gives 3, which
 		// is capped to 2. Height scales against 480 px with no cap.
 		m_scaleX = 1f / (b.x-a.x) * (scaleXMax > 2f?2f:scaleXMax);
-		m_scaleZ = 1f / (b.x-a.x) * Screen.height / (float)480;	
+		m_scaleZ = 1f / (b.x-a.x) * Screen.height / 480f;	
 		m_width = GameData.WIDTH_MAX;
 		m_realHeight = 1f * m_height * m_scaleZ;	
 		
@@ -87,14 +87,13 @@ public class PaperManager : MonoBehaviour {
 			GameObject go = (GameObject )Instantiate(spritePaperPrefab,Vector3.zero, Quaternion.identity);
 			SpritePaper spritePaper = (SpritePaper )go.GetComponent ("SpritePaper");
 			spritePaperArray[i] = spritePaper;
-			spritePaperArray[i].Place(offScreen,m_height,((float )m_max*m_realHeight),m_offScreen,m_realHeight);				//place paper at position (start)
+			spritePaperArray[i].Place(offScreen,m_height,m_max*m_realHeight,m_offScreen,m_realHeight);				//place paper at position (start)
 			spritePaperArray[i].SetVertices(m_vertices);
 		}		
 	}
 	
 	public Vector4 Vertices(){
-		Vector4 a;
-		a = new Vector4();
+		Vector4 a = new Vector4();
 		// The new row's bottom edges copy the last row's top edges, so rows join without a step.
 		a[0] = m_vertices[2];
 		a[1] = m_vertices[3];

@@ -18,7 +18,7 @@ public class PixelCharacter {
 		m_gameObject.transform.position = a_position;
 		// Unboxing a missing entry throws, so every char must be in the font's character string.
 		m_uv = m_font.GetCharacter(a_char);
-		m_sprite = m_spriteManager.AddSprite(m_gameObject, a_width, a_height, (int)m_uv.x, (int)m_uv.y,(int)m_font.characterWidth, (int)m_font.characterHeight,true);
+		m_sprite = m_spriteManager.AddSprite(m_gameObject, a_width, a_height, (int)m_uv.x, (int)m_uv.y,m_font.characterWidth, m_font.characterHeight,true);
 	}
 	
 	public void setCharacter(char a_char){

@@ -63,8 +63,7 @@ public class PixelFont {
 	}
 	
 	public Vector2 GetCharacter(char a_character){
-		Vector2 uv = (Vector2)(hashTable[a_character]);
-		return uv;
+		return (Vector2)hashTable[a_character];
 	}
 	
 }

@@ -253,10 +253,10 @@ public class Player : MonoBehaviour {
 				if(m_spritePaper.type == SpritePaper.Type.gap && !SpritePoo.isSomersaulting){
 					HandleDead();
 				}else{
-					float a = (float)m_spritePaper.bounds[0];
-					float b = (float)m_spritePaper.bounds[1];
-					float c = (float)m_spritePaper.bounds[2];
-					float d = (float)m_spritePaper.bounds[3];
+					float a = m_spritePaper.bounds[0];
+					float b = m_spritePaper.bounds[1];
+					float c = m_spritePaper.bounds[2];
+					float d = m_spritePaper.bounds[3];
 					float min; 
 					float max;
 					if(a < c){

@@ -110,7 +110,7 @@ public abstract class SpriteBase : MonoBehaviour
 		
 		// Two points one world unit apart give pixels per world unit, so sizes below follow screen
 		// pixels. Zero spacing would divide by zero.
-		Vector3 p = camera.WorldToScreenPoint(new Vector3(transform.position.x, transform.position.y, transform.position.z));
+		Vector3 p = camera.WorldToScreenPoint(transform.position);
 
 
 		Vector3 p1 = camera.WorldToScreenPoint(new Vector3(transform.position.x + 1, transform.position.y, transform.position.z));

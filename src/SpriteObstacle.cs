@@ -38,10 +38,9 @@ public class SpriteObstacle : SpriteBase
 	
 	public void Begin ()
 	{
-		int rand = 6;
 		// The int overload excludes the max, so 0..8 covers all nine Type values in declaration
 		// order.
-		rand = Random.RandomRange(0, 9);
+		int rand = Random.RandomRange(0, 9);
 		
 		type = (Type)rand;
 		
