@@ -14,7 +14,7 @@ public class Background :  SpriteBase
 				width  = 1024;
 				height = 1024;
 				
-				Init (new UnityEngine.Vector2 (0, 0), this.gameObject, 1024f, 1024f);
+				Init (new UnityEngine.Vector2 (0, 0), this.gameObject, width, height);
 			}
 			else
 			{

@@ -24,8 +24,8 @@ public class GameManager : MonoBehaviour
     };
 
     /// <summary>
-    /// Position maps directly to an index in the sounds array. fart1..fart14 must stay at 5..18,
-    /// because StartGame picks from RandomRange(5, 19), whose upper bound is exclusive.
+    /// Position maps directly to an index in the sounds array. fart1..fart14 must stay together
+    /// and in order, because StartGame picks one at random from fart1 to fart14.
     /// </summary>
     public enum Sounds
     {
@@ -836,11 +836,11 @@ public class GameManager : MonoBehaviour
 
         StartCoroutine("SpeedUp");
 
-        // The counter stops at 13. The first 13 games always play fart13; after that, a random
-        // fart from 5 to 18 plays.
+        // The counter stops at 13. The first 13 games always play fart13; after that, a random one
+        // of fart1 to fart14 plays.
         if (PlayerPrefs.GetInt("DoodleDump_GamePlays") > 12)
         {
-            PlaySound((Sounds)(UnityEngine.Random.RandomRange(5, 19)));
+            PlaySound((Sounds)UnityEngine.Random.RandomRange((int)Sounds.fart1, (int)Sounds.fart14 + 1));
         }
         else
         {

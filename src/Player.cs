@@ -192,7 +192,7 @@ public class Player : MonoBehaviour {
 					ANGEL_MODE = false;
 				}
 				m_shadowHeight = -12.66f - m_angelHeight * Mathf.Sin(m_angelAngle); 
-				spriteShadow.transform.position = new Vector3(m_position.x + 1, 5,m_position.z + m_shadowHeight);		
+				spriteShadow.transform.position = new Vector3(m_position.x + 1, GameData.HEIGHT_SHADOW,m_position.z + m_shadowHeight);		
 			}else{	
 				// After flight the shadow comes back 5 units per frame and stops at the resting
 				// offset.
@@ -200,7 +200,7 @@ public class Player : MonoBehaviour {
 				if(m_shadowHeight > -12.66f){
 					m_shadowHeight = -12.66f;
 				}
-				spriteShadow.transform.position = new Vector3(m_position.x + 1, 5,m_position.z + m_shadowHeight);		
+				spriteShadow.transform.position = new Vector3(m_position.x + 1, GameData.HEIGHT_SHADOW,m_position.z + m_shadowHeight);		
 				HandlePaperCollision();
 			}
 		}else{

@@ -29,7 +29,7 @@ public class SpriteBum : SpriteBase
 		
 		// z 124 is past HideLoop's 120 limit, so the sprite starts at the hidden depth.
 		m_position.z = 124;
-		m_position.y = 50;
+		m_position.y = GameData.HEIGHT_BUTT;
 		
 		transform.position = m_position;
 		
@@ -65,7 +65,7 @@ public class SpriteBum : SpriteBase
 		while (m_position.z < 120)
 		{
 			m_position.z += 2;
-			m_position.y = 50;
+			m_position.y = GameData.HEIGHT_BUTT;
 			transform.position = m_position;
 			
 			yield return new WaitForSeconds (0.02f);
@@ -79,7 +79,7 @@ public class SpriteBum : SpriteBase
 		while (m_position.z > 100)
 		{
 			m_position.z -= 2;
-			m_position.y = 50;
+			m_position.y = GameData.HEIGHT_BUTT;
 		
 			transform.position = m_position;
 		
@@ -97,7 +97,7 @@ public class SpriteBum : SpriteBase
 		while (m_position.z > 84)
 		{
 			m_position.z -= 3;
-			m_position.y = 50;
+			m_position.y = GameData.HEIGHT_BUTT;
 			m_position.x = x + Random.RandomRange(-1f, 1f);
 			transform.position = m_position;
 			
@@ -107,7 +107,7 @@ public class SpriteBum : SpriteBase
 		while (SHAKING)
 		{
 			m_position.x = x + Random.RandomRange(-2f, 2f);
-			m_position.y = 50;
+			m_position.y = GameData.HEIGHT_BUTT;
 			
 			transform.position = m_position;
 			
@@ -119,7 +119,7 @@ public class SpriteBum : SpriteBase
 		while (transform.position.z < 120)
 		{
 			m_position.z += rate;
-			m_position.y = 50;
+			m_position.y = GameData.HEIGHT_BUTT;
 			rate += 0.4f;
 			transform.position = m_position;
 			

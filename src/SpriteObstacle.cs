@@ -21,7 +21,7 @@ public class SpriteObstacle : SpriteBase
 	
 	void Start ()
 	{
-		this.gameObject.name = "SpriteEnemy";
+		this.gameObject.name = GameData.SPRITE_ENEMY;
 		
 		this.gameObject.transform.position = m_minPosition;
 	}
@@ -158,7 +158,7 @@ public class SpriteObstacle : SpriteBase
 		m_range -= realWidth; 
 		m_range *= 0.5f;
 		m_position.x = Random.RandomRange(-m_range, m_range) + m_center;
-		m_position.y = 3;
+		m_position.y = GameData.HEIGHT_OBSTACLES;
 		
 		m_position.z = m_minPosition.z;
 		

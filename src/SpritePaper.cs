@@ -58,7 +58,7 @@ public class SpritePaper : SpriteBase
 		m_offScreen = -a_offscreen;
 		height = a_height;
 		realHeight = a_realHeight;
-		a_position.y = 1;
+		a_position.y = GameData.HEIGHT_PAPER;
 		transform.position = m_position = a_position;
 
 		Begin ();
