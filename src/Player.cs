@@ -253,30 +253,30 @@ public class Player : MonoBehaviour {
 				if(m_spritePaper.type == SpritePaper.Type.gap && !SpritePoo.isSomersaulting){
 					HandleDead();
 				}else{
-					float a = m_spritePaper.bounds[0];
-					float b = m_spritePaper.bounds[1];
-					float c = m_spritePaper.bounds[2];
-					float d = m_spritePaper.bounds[3];
-					float min; 
-					float max;
-					if(a < c){
-						max = c;
-						min = a;
+					float bottomLeft = m_spritePaper.bounds[0];
+					float bottomRight = m_spritePaper.bounds[1];
+					float topLeft = m_spritePaper.bounds[2];
+					float topRight = m_spritePaper.bounds[3];
+					float leftMin; 
+					float leftMax;
+					if(bottomLeft < topLeft){
+						leftMax = topLeft;
+						leftMin = bottomLeft;
 					}else{
-						max = a;
-						min = c;
+						leftMax = bottomLeft;
+						leftMin = topLeft;
 					}
-					float min2;
-					float max2;
-					if(b < d){
-						max2 = d;
-						min2 = b;
+					float rightMin;
+					float rightMax;
+					if(bottomRight < topRight){
+						rightMax = topRight;
+						rightMin = bottomRight;
 					}else{
-						max2 = b;
-						min2 = d;
+						rightMax = bottomRight;
+						rightMin = topRight;
 					}
 					//do bounds check
-					if(m_position.x < (min - m_margin) || m_position.x > (min2 + m_margin) ){
+					if(m_position.x < (leftMin - m_margin) || m_position.x > (rightMin + m_margin) ){
 						HandleDead();
 					}
 				}
